@@ -27,7 +27,7 @@ namespace WelraLio
             if (LoginBox.Text.Trim() != "" && PassBox.Password.Trim() != "")
             {
                 Models.Info.ConfluenceLogin = LoginBox.Text;
-                Models.Info.ConfluencefPass = PassBox.Password;
+                Models.Info.ConfluencePass = PassBox.Password;
                 string Result = Models.Confluence.Auth();
                 if (Result == "Успех")
                 {
@@ -36,7 +36,7 @@ namespace WelraLio
                     if (Remember.IsChecked.Value)
                     {
                         log = Models.Info.ConfluenceLogin;                      
-                        pass = Encryption.Encrypt(Models.Info.ConfluenceLogin, Models.Info.ConfluencefPass);
+                        pass = Encryption.Encrypt(Models.Info.ConfluenceLogin, Models.Info.ConfluencePass);
                     }
 
                     Config.UpdateConfig("RemembedInputSettings", Remember.IsChecked.Value.ToString());
@@ -84,9 +84,9 @@ namespace WelraLio
                 if (Info.ConfluenceLogin != null)
                     LoginBox.Text = $"{Info.ConfluenceLogin}";
 
-                if (Info.ConfluenceLogin != null && Info.ConfluencefPass != null)
+                if (Info.ConfluenceLogin != null && Info.ConfluencePass != null)
                 {
-                    PassBox.Password = Info.ConfluencefPass;
+                    PassBox.Password = Info.ConfluencePass;
                     string Result = Models.Confluence.Auth();
                     if (Result == "Успех")
                     {

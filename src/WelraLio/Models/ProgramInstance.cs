@@ -42,7 +42,7 @@ namespace WelraLio.Models
             try
             {
                 string json = Newtonsoft.Json.JsonConvert.SerializeObject(new ProgramInstance());
-                string querie = "https://stats.example/microservice/statistic/updates";
+                string querie = Info.StatisticAddress + "/microservice/statistic/updates";
                 await Task.Run(() => Queries.Post(querie, "application/json", null, json, null, null, false));
             }
             catch (Exception) { }
@@ -53,7 +53,7 @@ namespace WelraLio.Models
             try
             {
                 string json = Newtonsoft.Json.JsonConvert.SerializeObject(new ProgramInstance(errorText));
-                string querie = "https://stats.example/microservice/error/updates";
+                string querie = Info.StatisticAddress + "/microservice/error/updates";
                 await Task.Run(() => Queries.Post(querie, "application/json", null, json, null, null, false));
             }
             catch (Exception) { }

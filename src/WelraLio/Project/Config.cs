@@ -117,6 +117,18 @@ namespace WelraLio.Models
                     {
                         Info.ConfluencePage = child.InnerText;
                     }
+                    else if (child.LocalName == "ConfluenceAddress")
+                    {
+                        Info.ConfluenceAddress = child.InnerText;
+                    }
+                    else if (child.LocalName == "PartnersAddress")
+                    {
+                        Info.PartnersAddress = child.InnerText;
+                    }
+                    else if (child.LocalName == "StatisticAddress")
+                    {
+                        Info.StatisticAddress = child.InnerText;
+                    }
                     else if (child.LocalName == "ConfluenceLogin")
                     {
                         if (Info.IsOSInstance)

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Net;
+using System.Text.RegularExpressions;
 using System.Windows;
 using Newtonsoft.Json;
 using WelraLio.Models;
@@ -28,13 +29,13 @@ namespace WelraLio.Models
             {
                 //Создание куки-файла сессии для запроса авторизации.
                 Cookie cookie = new Cookie();
-                cookie.Domain = "confluence.dalvetix.info";
+                cookie.Domain = new Uri(Info.ConfluenceAddress).Host;
                 cookie.Name = "JSESSIONID";
                 cookie.Value = $@"BB54B{DateTime.Now.ToString("mmss")}EB0EB{DateTime.Now.ToString("DDHH")}C36143{Info.ConfluenceLogin[0]}{Info.ConfluencePass[0]}12374F";
                 Cookies.Add(cookie);
 
                 //Формируем POST запрос на страницу входа
-                text = Queries.Post(domen: "https://confluence.dalvetix.info/dologin.action"
+                text = Queries.Post(domen: Info.ConfluenceAddress + "/dologin.action"
                     , contentType: "application/x-www-form-urlencoded"
                     , parameters: $"os_username={Info.ConfluenceLogin}&os_password={Info.ConfluencePass}&login=Войти&os_destination="
                     , headerName: null
@@ -87,6 +88,36 @@ namespace WelraLio.Models
             }
 
             return text;
+        }
+
+        //Получение логина и пароля от partners.iiko.ru со страницы Confluence (PageNumber).
+        public static void GetPass()
+        {
+            if (string.IsNullOrEmpty(Info.ConfluencePage))
+            {
+                Logger.Warning("Не задан \"PageNumber\" в config файле: логин и пароль от partners.iiko.ru не получены");
+                return;
+            }
+
+            try
+            {
+                string text = Queries.Get($"{Info.ConfluenceAddress}/pages/viewpage.action?pageId={Info.ConfluencePage}", Cookies);
+                Match row = Regex.Match(text, @"<td[^>]*>\s*partners\.iiko\.ru\s*</td>\s*<td[^>]*>(.*?)</td>\s*<td[^>]*>(.*?)</td>", RegexOptions.Singleline);
+                if (row.Success)
+                {
+                    Info.PartnersLogin = WebUtility.HtmlDecode(row.Groups[1].Value.Trim());
+                    Info.PartnersPass = WebUtility.HtmlDecode(row.Groups[2].Value.Trim());
+                    Logger.Full("Логин и пароль от partners.iiko.ru получены со страницы " + Info.ConfluencePage);
+                }
+                else
+                {
+                    Logger.Warning($"Ошибка: на странице {Info.ConfluencePage} нет логина и пароля от partners.iiko.ru");
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Warning($"Ошибка: \"{ex.Message + " \n " + ex.StackTrace + " \n " + ex.Source}\"");
+            }
         }
     }
 }

@@ -19,5 +19,8 @@ namespace WelraLio.Models
         public static bool RemembedInputSettings { get; set; }
         public static BizClient ClientBizInfo { get; set; }
         public static IikoServerInfo iikoServerInfo { get; set; }
+        public static string ConfluenceAddress { get; set; } = "https://confluence.dalvetix.info";
+        public static string PartnersAddress { get; set; } = "https://partners.iiko.ru";
+        public static string StatisticAddress { get; set; } = "https://stats.example";
     }
 }
