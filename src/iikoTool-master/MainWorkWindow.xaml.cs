@@ -12,6 +12,9 @@ namespace WelraLio
     /// </summary>
     public partial class MainWorkWindow : Window
     {
+        //Окно открыто после входа в домен (не переход на окно входа)
+        private bool signedIn = false;
+
         public MainWorkWindow()
         {
             InitializeComponent();
@@ -29,6 +32,7 @@ namespace WelraLio
                     return;
                 }
 
+                signedIn = true;
                 AuthWindow authWindow = new AuthWindow();
                 authWindow.Title = "Авторизация на partners.iiko.ru";
                 authWindow.ShowDialog();
@@ -145,7 +149,7 @@ namespace WelraLio
         //Рабочее окно закрыто после входа - программа завершается
         private void Window_Closed(object sender, EventArgs e)
         {
-            if (!Info.IsOSInstance || Confluence.isAthorized)
+            if (signedIn)
             {
                 Application.Current.Shutdown();
             }

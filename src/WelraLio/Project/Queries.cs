@@ -30,7 +30,7 @@ namespace WelraLio.Models
             }
             catch (Exception ex)
             {
-                Logger.Warning("Ошибка метода Post: " + domen + " \n " + ex.Message);
+                Logger.Warning("Ошибка метода Post: " + domen.Split('?')[0] + " \n " + ex.Message);
                 return "Ошибка метода Post: " + ex.Message;
             }
         }
@@ -46,7 +46,7 @@ namespace WelraLio.Models
             }
             catch (Exception ex)
             {
-                Logger.Warning("Ошибка метода Get: " + domen + " \n " + ex.Message);
+                Logger.Warning("Ошибка метода Get: " + domen.Split('?')[0] + " \n " + ex.Message);
                 return "Ошибка метода Get: " + ex.Message;
             }
         }
