@@ -25,6 +25,13 @@ namespace WelraLio.Tests
             XML.Read();
             Info.ConfluenceLogin = StandsFixture.Login;
             Assert.NotEqual("Секрет-42", XML.ClientsList[0].iikoPass);
+
+            //Испорченный файл не читается, но и не теряется при следующей записи
+            string path = Path.Combine(Info.AdditionalPath, "Clients.xml");
+            File.WriteAllText(path, "<ArrayOfClientXML><ClientXML>");
+            XML.Read();
+            XML.Write();
+            Assert.Equal("<ArrayOfClientXML><ClientXML>", File.ReadAllText(path + ".bak"));
         }
     }
 }

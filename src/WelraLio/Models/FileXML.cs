@@ -61,7 +61,11 @@ namespace WelraLio.Models
                     el.iikoPass = Encryption.Decrypt(Info.ConfluenceLogin, el.iikoPass);
             }
             catch (Exception ex)
-            { Logger.Warning(ex.Message + " \n " + ex.StackTrace + " \n " + ex.Source + " \n"); }
+            {
+                Logger.Warning(ex.Message + " \n " + ex.StackTrace + " \n " + ex.Source + " \n");
+                //Непрочитанный файл копируется, чтобы следующий Write не затёр сохранённых клиентов
+                File.Copy(Info.AdditionalPath + @"/Clients.xml", Info.AdditionalPath + @"/Clients.xml.bak", true);
+            }
         }
 
         /// <summary>

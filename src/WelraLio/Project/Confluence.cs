@@ -37,7 +37,7 @@ namespace WelraLio.Models
                 //Формируем POST запрос на страницу входа
                 text = Queries.Post(domen: Info.ConfluenceAddress + "/dologin.action"
                     , contentType: "application/x-www-form-urlencoded"
-                    , parameters: $"os_username={Info.ConfluenceLogin}&os_password={Info.ConfluencePass}&login=Войти&os_destination="
+                    , parameters: $"os_username={WebUtility.UrlEncode(Info.ConfluenceLogin)}&os_password={WebUtility.UrlEncode(Info.ConfluencePass)}&login=Войти&os_destination="
                     , headerName: null
                     , headerValue: null
                     , Cookies: Cookies
