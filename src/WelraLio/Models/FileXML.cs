@@ -43,10 +43,10 @@ namespace WelraLio.Models
         public static void Read()
         {
             Logger.Full("Парсинг Clients.xml");
+            string path = Info.AdditionalPath + @"/Clients.xml";
             try
             {
                 ClientsList = new List<ClientXML>();
-                string path = Info.AdditionalPath + @"/Clients.xml";
                 if (File.Exists(path))
                 {
                     XmlSerializer formatter = new XmlSerializer(typeof(List<ClientXML>));
@@ -64,7 +64,7 @@ namespace WelraLio.Models
             {
                 Logger.Warning(ex.Message + " \n " + ex.StackTrace + " \n " + ex.Source + " \n");
                 //Непрочитанный файл копируется, чтобы следующий Write не затёр сохранённых клиентов
-                File.Copy(Info.AdditionalPath + @"/Clients.xml", Info.AdditionalPath + @"/Clients.xml.bak", true);
+                File.Copy(path, path + ".bak", true);
             }
         }
 
