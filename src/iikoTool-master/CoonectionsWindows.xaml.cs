@@ -51,25 +51,25 @@ namespace WelraLio
                 else
                 if (this.Title == "iikoBiz Test Connetion")
                 {
-                    string LicenseString = "";
+                    string InfoString;
                     if (Update.Content.ToString() == "Обновить")
                     {
-                        LicenseString = WebInterface.iikoBizTestConnection();
+                        InfoString = WebInterface.iikoBizTestConnection();
                     }
                     else
                     {
-                        LicenseString = WebInterface.iikoBizTestConnection(true);
+                        InfoString = WebInterface.iikoBizTestConnection(true);
                     }
                     
 
                     Update.Content = "Обновить";
-                    if (LicenseString.Contains("Try start consumers"))
+                    if (InfoString.Contains("Try start consumers"))
                     {
                         Update.Content = "Перезагрузить слушателей";
                     }
 
                     WebInfo.Refresh();
-                    WebInfo.NavigateToString(LicenseString);
+                    WebInfo.NavigateToString(InfoString);
                     WebInfo.Refresh();
                 }
                 else
@@ -88,8 +88,7 @@ namespace WelraLio
                     }
                     else if (InfoText.Text.Trim() != "")
                     {
-                        string InfoString = "";
-                        InfoString = WebInterface.Groovy(InfoText.Text);
+                        string InfoString = WebInterface.Groovy(InfoText.Text);
 
                         InfoText.Visibility = Visibility.Hidden;
                         WebInfo.Visibility = Visibility.Visible;
