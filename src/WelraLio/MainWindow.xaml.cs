@@ -53,7 +53,7 @@ namespace WelraLio
                 }
                 else
                 {
-                    System.Windows.MessageBox.Show($"{Result}", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                    System.Windows.MessageBox.Show(Result, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }
             Enter.IsEnabled = true;
@@ -66,7 +66,7 @@ namespace WelraLio
                 if (Info.AutoUpdate)
                 {
                     ProcessStartInfo startInfo = new ProcessStartInfo();
-                    startInfo.WorkingDirectory = Directory.GetCurrentDirectory().ToString();
+                    startInfo.WorkingDirectory = Directory.GetCurrentDirectory();
                     startInfo.FileName = "ProgramUpdater.exe";
                     Process.Start(startInfo);
                 }
@@ -82,7 +82,7 @@ namespace WelraLio
                 Remember.IsChecked = Info.RemembedInputSettings;
 
                 if (Info.ConfluenceLogin != null)
-                    LoginBox.Text = $"{Info.ConfluenceLogin}";
+                    LoginBox.Text = Info.ConfluenceLogin;
 
                 if (Info.ConfluenceLogin != null && Info.ConfluencePass != null)
                 {
@@ -102,13 +102,13 @@ namespace WelraLio
                     else
                     {
                         this.Show();
-                        System.Windows.MessageBox.Show($"{Result}", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                        System.Windows.MessageBox.Show(Result, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
                     }
                 }
                 else
                 {
                     this.Show();
-                    System.Windows.MessageBox.Show($"Ошибка: \"Не удалось корректно прочитать имя и/или пароль от confluence.company.example из config файла\"", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                    System.Windows.MessageBox.Show("Ошибка: \"Не удалось корректно прочитать имя и/или пароль от confluence.company.example из config файла\"", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
                 }
 
             }

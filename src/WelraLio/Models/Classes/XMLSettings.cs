@@ -15,7 +15,7 @@ namespace WelraLio.Models
         public object PartnersLogin { get; set; }
 
         [XmlElement(ElementName ="PartnersPass")]
-        public object PartnerPass { get; set; }
+        public object PartnersPass { get; set; }
 
         [XmlElement(ElementName ="RemembedInputSettings")]
         public bool RemembedInputSettings { get; set; }
